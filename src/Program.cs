@@ -7,6 +7,15 @@ using Microsoft.Xna.Framework.Input;
 
 namespace PuzzleSlide
 {
+    public static class Program
+    {
+        static void Main()
+        {
+            using (var game = new Game1())
+                game.Run();
+        }
+    }
+
     enum GameStateWindow
     {
         MenuMain,
