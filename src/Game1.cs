@@ -855,7 +855,7 @@ namespace PuzzleSlide
         {
             int x = -1;
             int y = -1;
-            if (myPuzzle[currentPuzzle].screenStartX <= mousePosition.X && myPuzzle[currentPuzzle].screenEndX >= mousePosition.X && myPuzzle[currentPuzzle].screenStartY <= mousePosition.Y && myPuzzle[currentPuzzle].screenEndY >= mousePosition.Y)
+            if (myPuzzle[currentPuzzle].screenStartX <= mousePosition.X && myPuzzle[currentPuzzle].screenEndX > mousePosition.X && myPuzzle[currentPuzzle].screenStartY <= mousePosition.Y && myPuzzle[currentPuzzle].screenEndY > mousePosition.Y)
             {
                 x = (int)(((mousePosition.X - myPuzzle[currentPuzzle].screenStartX) / (myPuzzle[currentPuzzle].screenEndX - myPuzzle[currentPuzzle].screenStartX)) * puzzleXdim);
                 y = (int)(((mousePosition.Y - myPuzzle[currentPuzzle].screenStartY) / (myPuzzle[currentPuzzle].screenEndY - myPuzzle[currentPuzzle].screenStartY)) * puzzleYdim);
