@@ -114,6 +114,7 @@ namespace PuzzleSlide
         /// Time of the last accepted click, used for the 200 ms click spacing.
         /// </summary>
         private float lastMouseTimeClick;
+        private KeyboardState lastKeyboardState;
         #endregion
 
         #region Font
@@ -1094,11 +1095,19 @@ namespace PuzzleSlide
             if (gameStateWindow== GameStateWindow.Play && keyboardState.IsKeyDown(Keys.Escape))
             {
                 gameStateWindow = GameStateWindow.MenuMain;
+                SeUpPuzzlesScreenDimensions();
+                mainMenu[0].Visible = true;
+                mainMenu[1].Visible = true;
+                radioMenu[0].Visible = true;
+                radioMenu[1].Visible = true;
+                radioMenu[2].Visible = true;
             }
-            else if (gameStateWindow == GameStateWindow.MenuMain && keyboardState.IsKeyDown(Keys.Escape))
+            // Only a new press quits, so the press that left a game does not also close the program.
+            else if (gameStateWindow == GameStateWindow.MenuMain && keyboardState.IsKeyDown(Keys.Escape) && lastKeyboardState.IsKeyUp(Keys.Escape))
             {
                 this.Exit();
             }
+            lastKeyboardState = keyboardState;
         }
         private void ProcessMouseScramble(GameTime gameTime)
         {
