@@ -102,7 +102,7 @@ namespace PuzzleSlide.Tests
                 Assert.True(WaitFor(() => music.State == SoundState.Playing), "no music at the start");
                 player.Click(150, 665);
                 Assert.False(Menu(game, "checkBoxMenu")[0].IsActive);
-                Assert.True(WaitFor(() => music.State == SoundState.Stopped), "the music goes on");
+                Assert.Equal(SoundState.Stopped, music.State);
                 player.Click(150, 665);
                 Assert.True(Menu(game, "checkBoxMenu")[0].IsActive);
                 Assert.True(WaitFor(() => music.State == SoundState.Playing), "the music did not restart");
