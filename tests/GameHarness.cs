@@ -26,7 +26,8 @@ namespace PuzzleSlide.Tests
         public static void Set(Game1 game, string name, object value) => typeof(Game1).GetField(name, Any).SetValue(game, value);
         public static object Call(Game1 game, string name, params object[] args) => typeof(Game1).GetMethod(name, Any).Invoke(game, args);
         public static string State(Game1 game) => Get(game, "gameStateWindow").ToString();
-        public static Vector2[,] Board(Game1 game, int puzzle = 0) => ((PuzzleData[])Get(game, "myPuzzle"))[puzzle].imageArray;
+        public static PuzzleData Puzzle(Game1 game, int puzzle = 0) => ((PuzzleData[])Get(game, "myPuzzle"))[puzzle];
+        public static Vector2[,] Board(Game1 game, int puzzle = 0) => Puzzle(game, puzzle).imageArray;
         public static MenuData[] Menu(Game1 game, string name) => (MenuData[])Get(game, name);
 
         public static bool WaitFor(Func<bool> condition, int timeoutMs = 10000)

@@ -32,7 +32,7 @@ namespace PuzzleSlide.Tests
         static void AssertMenuWithBoardsReset(Game1 game)
         {
             Assert.Equal("MenuMain", State(game));
-            PuzzleData puzzle = ((PuzzleData[])Get(game, "myPuzzle"))[0];
+            PuzzleData puzzle = Puzzle(game);
             Assert.Equal(new[] { 20, 200, 450, 600 }, new[] { puzzle.screenStartX, puzzle.screenStartY, puzzle.screenEndX, puzzle.screenEndY });
             for (int i = 0; i < 22; i++)
             {
@@ -131,7 +131,7 @@ namespace PuzzleSlide.Tests
                 Assert.True(WaitFor(() => State(game) == "Play", 15000), "the scramble did not end in Play");
                 Assert.False(Menu(game, "mainMenu")[0].Visible, "Play is still shown");
                 Assert.All(Menu(game, "radioMenu"), item => Assert.False(item.Visible));
-                PuzzleData puzzle = ((PuzzleData[])Get(game, "myPuzzle"))[0];
+                PuzzleData puzzle = Puzzle(game);
                 Assert.Equal(new[] { 20, 20, 600, 600 }, new[] { puzzle.screenStartX, puzzle.screenStartY, puzzle.screenEndX, puzzle.screenEndY });
                 var pieces = new HashSet<Vector2>();
                 for (int x = 0; x < 3; x++)
@@ -162,7 +162,7 @@ namespace PuzzleSlide.Tests
                 player.MoveTo(Cell(to, row).X, Cell(to, row).Y);
                 Assert.True(WaitFor(() =>
                 {
-                    bool[,] marks = ((PuzzleData[])Get(game, "myPuzzle"))[0].markedToMoveArray;
+                    bool[,] marks = Puzzle(game).markedToMoveArray;
                     for (int x = 0; x < 5; x++)
                     {
                         for (int y = 0; y < 5; y++)

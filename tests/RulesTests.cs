@@ -21,7 +21,7 @@ namespace PuzzleSlide.Tests
         {
             Call(game, "ClearMarkedToMove");
             Call(game, "SetMarkedToMove", new Vector2(cellX, cellY));
-            bool[,] marks = ((PuzzleData[])Get(game, "myPuzzle"))[0].markedToMoveArray;
+            bool[,] marks = Puzzle(game).markedToMoveArray;
             string marked = "";
             for (int y = 0; y < 5; y++)
             {
