@@ -870,9 +870,10 @@ namespace PuzzleSlide
             {
                 MouseState mState = Mouse.GetState();                
                 float mSeconds = (float)gameTime.TotalGameTime.TotalMilliseconds;
-                // Clicks are taken at most once per 200 ms. The timestamp is written only in
+                // Clicks are taken at most once per 200 ms. The timestamp is written in
                 // ProcessMouseScramble, which Update calls after this method in Play and menu
-                // states. Holding the button there repeats the action every 200 ms.
+                // states, and by a check box click, which is taken in every state. Holding the
+                // button repeats the action every 200 ms.
                 if (mSeconds - lastMouseTimeClick > 200)
                 { 
                     for (int i = 0; i < mainMenuItems; i++)
@@ -1034,6 +1035,7 @@ namespace PuzzleSlide
                                     // Toggling sound also starts or stops the music at once;
                                     // Update keeps it looping while sound is on.
                                     checkBoxMenu[i].IsActive = !checkBoxMenu[i].IsActive;
+                                    lastMouseTimeClick = mSeconds;
                                     if (checkBoxMenu[i].menuState == "sound")
                                     {
                                         if (checkBoxMenu[i].IsActive == true)
