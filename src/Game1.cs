@@ -1032,10 +1032,10 @@ namespace PuzzleSlide
                                         soundClick.Play();
                                     }
                                     
+                                    lastMouseTimeClick = mSeconds;
                                     // Toggling sound also starts or stops the music at once;
                                     // Update keeps it looping while sound is on.
                                     checkBoxMenu[i].IsActive = !checkBoxMenu[i].IsActive;
-                                    lastMouseTimeClick = mSeconds;
                                     if (checkBoxMenu[i].menuState == "sound")
                                     {
                                         if (checkBoxMenu[i].IsActive == true)
