@@ -142,11 +142,11 @@ namespace PuzzleSlide
         /// <summary>
         /// 0 when no scramble is running; otherwise 1 plus the number of scramble moves done.
         /// </summary>
-        private int scrambeMoves;
+        private int scrambleMoves;
         /// <summary>
         /// Matches the default 3×3 grid: 3 × 3 + 20.
         /// </summary>
-        private int scrambeMovesMax = 29;
+        private int scrambleMovesMax = 29;
         Random randomizer = new Random();
         #endregion
 
@@ -502,11 +502,11 @@ namespace PuzzleSlide
                 puzzleSolvedMS = (float) gameTime.TotalGameTime.TotalMilliseconds;
             }
         }
-        private void InitScrambeleData()
+        private void InitScrambleData()
         {
             // A non-zero count marks the scramble as running. This picks the first move; Update
             // picks the rest after each slide.
-            scrambeMoves = 1;    
+            scrambleMoves = 1;    
             slideTimeMS = slideTimeMSScramble;
             RandomMarkedToMove();
         }
@@ -921,7 +921,7 @@ namespace PuzzleSlide
                                         SeUpPuzzlesScreenDimensions();
                                         // Needs blackSquare as set above, since the first scramble
                                         // move is chosen from it.
-                                        InitScrambeleData();
+                                        InitScrambleData();
                                     }
                                     else if (mainMenu[i].menuState == "Options")
                                     {
@@ -1008,7 +1008,7 @@ namespace PuzzleSlide
                         radioMenu[activeRadioMenu].IsActive = true;
                         puzzleXdim = activeRadioMenu + 3;
                         puzzleYdim = activeRadioMenu + 3;
-                        scrambeMovesMax = (puzzleXdim * puzzleYdim) + 20;
+                        scrambleMovesMax = (puzzleXdim * puzzleYdim) + 20;
                     }
                     for (int i = 0; i < checkBoxItems; i++)
                     {
@@ -1348,7 +1348,7 @@ namespace PuzzleSlide
 
             if (_debug == true)
             {
-                string strDebug = " " + scrambeMoves.ToString() + " " + scrambeMovesMax.ToString();
+                string strDebug = " " + scrambleMoves.ToString() + " " + scrambleMovesMax.ToString();
                 spriteBatch.DrawString(font, strDebug, new Vector2(10, graphics.PreferredBackBufferHeight - 80), Color.White);
             }
 
@@ -1386,21 +1386,21 @@ namespace PuzzleSlide
                 if (mSeconds - slideStartTime > slideTimeMS)
                 {
                     SwitchSqares(blackSquare, blackSquareNew);
-                    // scrambeMoves above zero means a scramble is running. It starts at 1 and goes
-                    // up after each committed move, so exactly scrambeMovesMax moves are made.
+                    // scrambleMoves above zero means a scramble is running. It starts at 1 and goes
+                    // up after each committed move, so exactly scrambleMovesMax moves are made.
                     // With 29, the move that lifts the count to 30 ends the scramble and sets it
                     // to 0.
-                    if (scrambeMoves > 0)
+                    if (scrambleMoves > 0)
                     {
-                        scrambeMoves++;
-                        if (scrambeMoves > scrambeMovesMax)
+                        scrambleMoves++;
+                        if (scrambleMoves > scrambleMovesMax)
                         {
-                            scrambeMoves = 0;
+                            scrambleMoves = 0;
                         }
                     }
 
                     
-                    if (scrambeMoves == 0)
+                    if (scrambleMoves == 0)
                     {
                         // Either the scramble just ended or a player move finished. Both go back
                         // to Play at the player slide speed.

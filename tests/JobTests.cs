@@ -88,7 +88,7 @@ namespace PuzzleSlide.Tests
                 player.Click(580, 400);
                 Assert.Equal(5, (int)Get(game, "puzzleXdim"));
                 Assert.Equal(5, (int)Get(game, "puzzleYdim"));
-                Assert.Equal(45, (int)Get(game, "scrambeMovesMax"));
+                Assert.Equal(45, (int)Get(game, "scrambleMovesMax"));
                 Assert.Equal(new[] { false, false, true }, System.Array.ConvertAll(Menu(game, "radioMenu"), item => item.IsActive));
             });
         }
