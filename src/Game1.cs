@@ -200,7 +200,7 @@ namespace PuzzleSlide
                 }
             }
         }
-        private void SeUpPuzzles()
+        private void SetUpPuzzles()
         {
             int i;
 
@@ -215,7 +215,7 @@ namespace PuzzleSlide
             myPuzzle[i].imageArray = new Vector2[maxPuzzleDim, maxPuzzleDim];
             myPuzzle[i].markedToMoveArray = new bool[maxPuzzleDim, maxPuzzleDim];
             myPuzzle[i].puzzleTexture = Content.Load<Texture2D>("P01");
-            // Start values only; SeUpPuzzlesScreenDimensions overwrites the screen rectangle
+            // Start values only; SetUpPuzzlesScreenDimensions overwrites the screen rectangle
             // whenever it applies a layout.
             myPuzzle[i].screenStartX = 100;            
             myPuzzle[i].screenStartY = 100;
@@ -438,7 +438,7 @@ namespace PuzzleSlide
             // gaps.
             numPuzzles = i + 1;
         }
-        private void SeUpPuzzlesScreenDimensions()
+        private void SetUpPuzzlesScreenDimensions()
         { 
            
             for (int i = 0; i < numPuzzles; i++)
@@ -837,9 +837,9 @@ namespace PuzzleSlide
             // well.
             MainMenuStart();
             // Load puzzle
-            SeUpPuzzles();
-            // Needs numPuzzles, which SeUpPuzzles sets above.
-            SeUpPuzzlesScreenDimensions();
+            SetUpPuzzles();
+            // Needs numPuzzles, which SetUpPuzzles sets above.
+            SetUpPuzzlesScreenDimensions();
         }
 
         protected override void UnloadContent()
@@ -909,7 +909,7 @@ namespace PuzzleSlide
                                         blackSquare.Y = puzzleYdim - 1;
                                         myPuzzle[currentPuzzle].imageArray[(int)blackSquare.X, (int)blackSquare.Y] = new Vector2(-1, -1);
                                         // The state must be Scramble before
-                                        // SeUpPuzzlesScreenDimensions runs. That call then picks
+                                        // SetUpPuzzlesScreenDimensions runs. That call then picks
                                         // the game layout and skips SetPuzzleArray, which would
                                         // otherwise restore the removed piece.
                                         gameStateWindow = GameStateWindow.Scramble;
@@ -918,7 +918,7 @@ namespace PuzzleSlide
                                         radioMenu[0].Visible = false;
                                         radioMenu[1].Visible = false;
                                         radioMenu[2].Visible = false;
-                                        SeUpPuzzlesScreenDimensions();
+                                        SetUpPuzzlesScreenDimensions();
                                         // Needs blackSquare as set above, since the first scramble
                                         // move is chosen from it.
                                         InitScrambleData();
@@ -926,7 +926,7 @@ namespace PuzzleSlide
                                     else if (mainMenu[i].menuState == "Options")
                                     {
                                         gameStateWindow = GameStateWindow.MenuMain;
-                                        SeUpPuzzlesScreenDimensions();
+                                        SetUpPuzzlesScreenDimensions();
                                         mainMenu[0].Visible = true;
                                         mainMenu[1].Visible = false;
                                         radioMenu[0].Visible = true;
@@ -945,7 +945,7 @@ namespace PuzzleSlide
                                         else if (gameStateWindow == GameStateWindow.Play)
                                         {
                                             gameStateWindow = GameStateWindow.MenuMain;
-                                            SeUpPuzzlesScreenDimensions();
+                                            SetUpPuzzlesScreenDimensions();
                                             mainMenu[0].Visible = true;
                                             mainMenu[1].Visible = true;
                                             radioMenu[0].Visible = true;
@@ -1097,7 +1097,7 @@ namespace PuzzleSlide
             if (gameStateWindow== GameStateWindow.Play && keyboardState.IsKeyDown(Keys.Escape))
             {
                 gameStateWindow = GameStateWindow.MenuMain;
-                SeUpPuzzlesScreenDimensions();
+                SetUpPuzzlesScreenDimensions();
                 mainMenu[0].Visible = true;
                 mainMenu[1].Visible = true;
                 radioMenu[0].Visible = true;
@@ -1457,7 +1457,7 @@ namespace PuzzleSlide
                 if (mSeconds - puzzleSolvedMS > 5000)
                 {
                     gameStateWindow = GameStateWindow.MenuMain;
-                    SeUpPuzzlesScreenDimensions();
+                    SetUpPuzzlesScreenDimensions();
                     mainMenu[0].Visible = true;
                     mainMenu[1].Visible = true;
                     radioMenu[0].Visible = true;
