@@ -634,7 +634,7 @@ namespace PuzzleSlide
         /// (2,0) swaps (2,2)-(2,1), then (2,1)-(2,0). When the columns differ, the row branch is
         /// taken along row sqBlack.Y.
         /// </summary>
-        private void SwitchSqares(Vector2 sqBlack, Vector2 sqBlackNew)
+        private void SwitchSquares(Vector2 sqBlack, Vector2 sqBlackNew)
         {
             Vector2 tmp = new Vector2(-1, -1);
             if (sqBlack.X != sqBlackNew.X || sqBlack.Y != sqBlackNew.Y)
@@ -1385,7 +1385,7 @@ namespace PuzzleSlide
                 // only the drawn offset changes.
                 if (mSeconds - slideStartTime > slideTimeMS)
                 {
-                    SwitchSqares(blackSquare, blackSquareNew);
+                    SwitchSquares(blackSquare, blackSquareNew);
                     // scrambleMoves above zero means a scramble is running. It starts at 1 and goes
                     // up after each committed move, so exactly scrambleMovesMax moves are made.
                     // With 29, the move that lifts the count to 30 ends the scramble and sets it

@@ -52,18 +52,18 @@ namespace PuzzleSlide.Tests
         }
 
         [Fact]
-        public void SwitchSqaresShiftsTheLineTowardTheEmptyCellInEachDirection()
+        public void SwitchSquaresShiftsTheLineTowardTheEmptyCellInEachDirection()
         {
             Loaded(game =>
             {
                 Vector2[,] board = SolvedWithEmptyAt(game, 2, 2);
-                Call(game, "SwitchSqares", new Vector2(2, 2), new Vector2(2, 0));
+                Call(game, "SwitchSquares", new Vector2(2, 2), new Vector2(2, 0));
                 Assert.Equal(new[] { new Vector2(-1, -1), new Vector2(2, 0), new Vector2(2, 1) }, new[] { board[2, 0], board[2, 1], board[2, 2] });
                 Assert.Equal(new Vector2(2, 0), (Vector2)Get(game, "blackSquare"));
-                Call(game, "SwitchSqares", new Vector2(2, 0), new Vector2(2, 2));
-                Call(game, "SwitchSqares", new Vector2(2, 2), new Vector2(0, 2));
+                Call(game, "SwitchSquares", new Vector2(2, 0), new Vector2(2, 2));
+                Call(game, "SwitchSquares", new Vector2(2, 2), new Vector2(0, 2));
                 Assert.Equal(new[] { new Vector2(-1, -1), new Vector2(0, 2), new Vector2(1, 2) }, new[] { board[0, 2], board[1, 2], board[2, 2] });
-                Call(game, "SwitchSqares", new Vector2(0, 2), new Vector2(2, 2));
+                Call(game, "SwitchSquares", new Vector2(0, 2), new Vector2(2, 2));
                 Assert.Equal(SolvedWithEmptyAt(game, 2, 2), board);
                 Assert.Equal(new Vector2(2, 2), (Vector2)Get(game, "blackSquare"));
             });
