@@ -852,7 +852,7 @@ namespace PuzzleSlide
         /// Example, menu layout on 3×3 (X from 20 to 450): X = 250 gives 230 / 430 × 3 = 1.6, which
         /// is column 1.
         /// </summary>
-        private Vector2 ScramblScreen2ArrPosition(Vector2 mousePosition)
+        private Vector2 ScreenToArrPosition(Vector2 mousePosition)
         {
             int x = -1;
             int y = -1;
@@ -1117,7 +1117,7 @@ namespace PuzzleSlide
             {
                 MouseState mState = Mouse.GetState();
                 Vector2 mousePosition = new Vector2(mState.X, mState.Y);
-                Vector2 clickonArray = ScramblScreen2ArrPosition(mousePosition);
+                Vector2 clickonArray = ScreenToArrPosition(mousePosition);
 
                 if (mState.LeftButton == ButtonState.Pressed)
                 {

@@ -116,9 +116,9 @@ namespace PuzzleSlide.Tests
             {
                 Set(game, "puzzleXdim", 5);
                 Set(game, "puzzleYdim", 5);
-                Assert.Equal(new Vector2(4, 4), (Vector2)Call(game, "ScramblScreen2ArrPosition", new Vector2(449, 599)));
-                Assert.Equal(new Vector2(-1, -1), (Vector2)Call(game, "ScramblScreen2ArrPosition", new Vector2(450, 300)));
-                Assert.Equal(new Vector2(-1, -1), (Vector2)Call(game, "ScramblScreen2ArrPosition", new Vector2(300, 600)));
+                Assert.Equal(new Vector2(4, 4), (Vector2)Call(game, "ScreenToArrPosition", new Vector2(449, 599)));
+                Assert.Equal(new Vector2(-1, -1), (Vector2)Call(game, "ScreenToArrPosition", new Vector2(450, 300)));
+                Assert.Equal(new Vector2(-1, -1), (Vector2)Call(game, "ScreenToArrPosition", new Vector2(300, 600)));
             });
         }
     }
