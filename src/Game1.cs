@@ -871,7 +871,7 @@ namespace PuzzleSlide
                 MouseState mState = Mouse.GetState();                
                 float mSeconds = (float)gameTime.TotalGameTime.TotalMilliseconds;
                 // Clicks are taken at most once per 200 ms. The timestamp is written in
-                // ProcessMouseScramble, which Update calls after this method in Play and menu
+                // ProcessMousePuzzle, which Update calls after this method in Play and menu
                 // states, and by a check box click, which is taken in every state. Holding the
                 // button repeats the action every 200 ms.
                 if (mSeconds - lastMouseTimeClick > 200)
@@ -1111,13 +1111,13 @@ namespace PuzzleSlide
             }
             lastKeyboardState = keyboardState;
         }
-        private void ProcessMouseScramble(GameTime gameTime)
+        private void ProcessMousePuzzle(GameTime gameTime)
         {
             if (IsMouseVisible == true)
             {
                 MouseState mState = Mouse.GetState();
                 Vector2 mousePosition = new Vector2(mState.X, mState.Y);
-                Vector2 clickonArray = ScreenToArrPosition(mousePosition);
+                Vector2 clickOnArray = ScreenToArrPosition(mousePosition);
 
                 if (mState.LeftButton == ButtonState.Pressed)
                 {
@@ -1126,8 +1126,8 @@ namespace PuzzleSlide
                     {
                         if (_debug == true)
                         {
-                            xDebugStr = clickonArray.X.ToString();
-                            yDebugStr = clickonArray.Y.ToString();
+                            xDebugStr = clickOnArray.X.ToString();
+                            yDebugStr = clickOnArray.Y.ToString();
                         }
                         if (gameStateWindow == GameStateWindow.Play || gameStateWindow == GameStateWindow.Scramble)
                         {
@@ -1148,9 +1148,9 @@ namespace PuzzleSlide
                         }
                         else if (gameStateWindow == GameStateWindow.MenuMain)
                         {
-                            PuzzleChange(clickonArray);
+                            PuzzleChange(clickOnArray);
                         }
-                         else if (gameStateWindow == GameStateWindow.PuzzleSolved && clickonArray.X > -1)
+                         else if (gameStateWindow == GameStateWindow.PuzzleSolved && clickOnArray.X > -1)
                         {
                             gameStateWindow = GameStateWindow.MenuMain;                            
                         }
@@ -1164,7 +1164,7 @@ namespace PuzzleSlide
                 if (gameStateWindow== GameStateWindow.Play)
                 {
                     ClearMarkedToMove();
-                    SetMarkedToMove(clickonArray);
+                    SetMarkedToMove(clickOnArray);
                 }
             }  
         }
@@ -1375,7 +1375,7 @@ namespace PuzzleSlide
             {
                 ProcessKeyboard();
                 ProcessMenuMainMouse(gameTime);
-                ProcessMouseScramble(gameTime);
+                ProcessMousePuzzle(gameTime);
             }
             else if (gameStateWindow == GameStateWindow.Slide || gameStateWindow == GameStateWindow.Scramble)
             {
@@ -1446,7 +1446,7 @@ namespace PuzzleSlide
             {
                 ProcessKeyboard();
                 ProcessMenuMainMouse(gameTime);
-                ProcessMouseScramble(gameTime);
+                ProcessMousePuzzle(gameTime);
             }
             else if (gameStateWindow == GameStateWindow.Solved)
             {
