@@ -621,9 +621,7 @@ namespace PuzzleSlide
 
         private void PuzzleSwap (int x1, int y1, int x2, int y2)
         {
-            Vector2 v = new Vector2(-1, -1);
-                                   
-            v = myPuzzle[currentPuzzle].imageArray[x1, y1];            
+            Vector2 v = myPuzzle[currentPuzzle].imageArray[x1, y1];
             myPuzzle[currentPuzzle].imageArray[x1, y1] = myPuzzle[currentPuzzle].imageArray[x2, y2];
             myPuzzle[currentPuzzle].imageArray[x2, y2] = v;
         }
@@ -636,7 +634,6 @@ namespace PuzzleSlide
         /// </summary>
         private void SwitchSquares(Vector2 sqBlack, Vector2 sqBlackNew)
         {
-            Vector2 tmp = new Vector2(-1, -1);
             if (sqBlack.X != sqBlackNew.X || sqBlack.Y != sqBlackNew.Y)
             {
                 if (sqBlack.X == sqBlackNew.X)
@@ -662,14 +659,14 @@ namespace PuzzleSlide
                     {
                         for (int i = (int)sqBlack.X; i <= (int)sqBlackNew.X - 1; i++)
                         {
-                            PuzzleSwap((int)i, (int)sqBlack.Y, (int)i + 1, (int)sqBlack.Y);
+                            PuzzleSwap(i, (int)sqBlack.Y, i + 1, (int)sqBlack.Y);
                         }
                     }
                     else
                     {
                         for (int i = (int)sqBlack.X; i > (int)sqBlackNew.X; i--)
                         {
-                            PuzzleSwap((int)i, (int)sqBlack.Y, (int)i - 1, (int)sqBlack.Y);
+                            PuzzleSwap(i, (int)sqBlack.Y, i - 1, (int)sqBlack.Y);
                         }
                     } 
                 }
@@ -861,8 +858,7 @@ namespace PuzzleSlide
                 x = (int)(((mousePosition.X - myPuzzle[currentPuzzle].screenStartX) / (myPuzzle[currentPuzzle].screenEndX - myPuzzle[currentPuzzle].screenStartX)) * puzzleXdim);
                 y = (int)(((mousePosition.Y - myPuzzle[currentPuzzle].screenStartY) / (myPuzzle[currentPuzzle].screenEndY - myPuzzle[currentPuzzle].screenStartY)) * puzzleYdim);
             }
-            Vector2 arrPosition = new Vector2(x, y);
-            return arrPosition;          
+            return new Vector2(x, y);
         }        
         private void ProcessMenuMainMouse(GameTime gameTime)
         {
@@ -1414,7 +1410,7 @@ namespace PuzzleSlide
                         ClearMarkedToMove();
                         RandomMarkedToMove();
                         gameStateWindow = GameStateWindow.Slide;
-                        slideStartTime = (float)gameTime.TotalGameTime.TotalMilliseconds;
+                        slideStartTime = mSeconds;
                     }
                     // Clear the drawn offset so the moved tiles show at their new cells with no
                     // leftover shift.
@@ -1438,8 +1434,8 @@ namespace PuzzleSlide
                     float partTime = (mSeconds - slideStartTime) / slideTimeMS;
                     float dimX = (myPuzzle[currentPuzzle].screenEndX - myPuzzle[currentPuzzle].screenStartX) / puzzleXdim;
                     float dimY = (myPuzzle[currentPuzzle].screenEndY - myPuzzle[currentPuzzle].screenStartY) / puzzleYdim;
-                    slideXtmp = dimX * partTime * (float)moveDirection.X;
-                    slideYtmp = dimY * partTime * (float)moveDirection.Y;
+                    slideXtmp = dimX * partTime * moveDirection.X;
+                    slideYtmp = dimY * partTime * moveDirection.Y;
                 }
             }
             else if (gameStateWindow == GameStateWindow.MenuMain)
