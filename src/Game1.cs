@@ -735,14 +735,14 @@ namespace PuzzleSlide
             mainMenu[0].ImagePosition = 0;
             // Placed from the bottom-right corner. On 700 × 700, Play sits at (490, 490) and Exit
             // at (590, 590), each 100 × 100.
-            mainMenu[0].PositionOnScreen = new Vector2(screenWidth - 2 * mainMenuScreenWidth - 10, screenHeight - 200 - 10);
+            mainMenu[0].PositionOnScreen = new Vector2(screenWidth - 2 * mainMenuScreenWidth - 10, screenHeight - 2 * mainMenuScreenHeight - 10);
             mainMenu[0].IsActive = false; 
             mainMenu[0].Visible = true;
             mainMenu[0].MouseOver = false;
 
             mainMenu[1].menuState = "Exit";
             mainMenu[1].ImagePosition = 2;
-            mainMenu[1].PositionOnScreen = new Vector2(screenWidth - mainMenuScreenWidth - 10, screenHeight - 100 - 10);
+            mainMenu[1].PositionOnScreen = new Vector2(screenWidth - mainMenuScreenWidth - 10, screenHeight - mainMenuScreenHeight - 10);
             mainMenu[1].IsActive = false;
             mainMenu[1].Visible = true;
             mainMenu[1].MouseOver = false;
