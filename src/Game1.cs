@@ -23,7 +23,7 @@ namespace PuzzleSlide
         private int screenHeight;
         #endregion
 
-        #region Menu MaInwindow
+        #region Menu main window
         private Texture2D menuStart;
         /// <summary>
         /// Picture sizes are the cell size in the sprite sheet, Screen sizes are the drawn size,
@@ -150,7 +150,7 @@ namespace PuzzleSlide
         Random randomizer = new Random();
         #endregion
 
-        #region Pazzle solved
+        #region Puzzle solved
         private float puzzleSolvedMS;
         #endregion
 
@@ -164,8 +164,8 @@ namespace PuzzleSlide
         {
             // The window size is applied before base.Initialize, which loads content, so
             // LoadContent reads a 700 × 700 back buffer.
-            graphics.PreferredBackBufferWidth = 700;        // this is the vvariable wevve wanna
-            graphics.PreferredBackBufferHeight = 700;        // this is the vvariable wevve wanna
+            graphics.PreferredBackBufferWidth = 700;
+            graphics.PreferredBackBufferHeight = 700;
             graphics.GraphicsDevice.Clear(Color.Black);
             graphics.IsFullScreen = false;
             graphics.ApplyChanges();                        // do not forget to add this, or the resolution won't change
@@ -714,7 +714,7 @@ namespace PuzzleSlide
         }
         #endregion
 
-        #region MenuWindow fukcijons
+        #region MenuWindow functions
 
         private void MainMenuStart()
         {
@@ -1183,7 +1183,7 @@ namespace PuzzleSlide
                 spriteBatch.DrawString(font, (currentPuzzle+1).ToString() + " / "+ numPuzzles.ToString(), new Vector2(350, screenHeight - 100), Color.Gray);                
             }
 
-            //-  Drow 
+            //- Draw menu items
             int pozX = 0;
 
             for (int i = 0; i < mainMenuItems; i++)
